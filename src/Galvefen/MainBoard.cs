@@ -10,7 +10,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices.ComTypes;
-using OpenNETCF.Net;
 using System.Diagnostics;
 using Microsoft.Win32;
 

@@ -40,10 +40,10 @@ namespace LcdOff
 		static bool checkExecutedProgram()
 		{
 			int nProcessCount = 0;
-			OpenNETCF.ToolHelp.ProcessEntry[] processes = OpenNETCF.ToolHelp.ProcessEntry.GetProcesses();
+			Galvefen.ToolHelp.Process[] processes = Galvefen.ToolHelp.Process.GetProcesses();
 			for (int i = 0;i < processes.Length;i++)
 			{
-				if (processes[i].ExeFile.IndexOf("LcdOff.exe", StringComparison.CurrentCultureIgnoreCase) != -1)
+				if (processes[i].ProcessName.IndexOf("LcdOff.exe", StringComparison.CurrentCultureIgnoreCase) != -1)
 				{
 					nProcessCount++;
 					if (nProcessCount >= 2)
