@@ -96,10 +96,10 @@ namespace Galvefen
 
             if (driver.DeviceIoControl(def_no, abOutBuffer, abInBuffer, ref dwRetBytes) == 1)
             {
-                retVal = (uint) ((abOutBuffer[0] << 0) +
-                                 (abOutBuffer[1] << 8) +
-                                 (abOutBuffer[2] << 16) +
-                                 (abOutBuffer[3] << 24));
+                retVal = (uint) ((abInBuffer[0] << 0) +
+                                 (abInBuffer[1] << 8) +
+                                 (abInBuffer[2] << 16) +
+                                 (abInBuffer[3] << 24));
             }
             else
                 retVal = 0;
