@@ -75,11 +75,13 @@ namespace LcdOff
             oldPntInfo.Y = 65535; //초기값
 
 			uint uiScreenTime = uiScreenSavingTime; //스크린 세이브타임.
+			DateTime dtCheckTime = DateTime.Now;	//레지스트리 확인 기준시간.
 
 			while (true)
 			{
 
                 Thread.Sleep(5000);	//5초 간격으로 검사
+				checkRegScreenSavingTime(ref dtCheckTime);
 
 				if (nUseScreenSave != 1)		//만약 LcdOff 기능을 사용하는게 아니면,
 					return;
