@@ -21,9 +21,9 @@ namespace Galvefen.Tests
             }
             finally
             {
-                MainBoard.SetAutoLcdControl(false, 1);
                 if (made)
                     Directory.Delete("/Tools", true);
+                MainBoard.SetAutoLcdControl(false, 1);
             }
         }
 
