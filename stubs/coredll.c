@@ -14,6 +14,7 @@
 #include <dirent.h>
 #include <fcntl.h>
 #include <signal.h>
+#include <stddef.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -62,17 +63,13 @@ struct board {
     uint8_t record[64];
 };
 
+/* A power reset keeps the DSK1 record, the last member; the factory state replaces it too. */
 static void power_on(struct board *b, int factory)
 {
-    uint8_t record[64];
-
-    memcpy(record, b->record, sizeof record);
-    memset(b, 0, sizeof *b);
+    memset(b, 0, factory ? sizeof *b : offsetof(struct board, record));
     b->lcd = 1;
     if (factory)
         memcpy(b->record + 4, "0012F3A4B5C6", 12);
-    else
-        memcpy(b->record, record, sizeof record);
 }
 
 /* Reads the board's state under an exclusive lock; board_close writes it back and unlocks. */
