@@ -75,6 +75,8 @@ namespace Galvefen
 				return (float)val != 0;
 			else if (t == typeof(double))
 				return (double)val != 0;
+			else if (t == typeof(decimal))
+				return (decimal)val != 0;
 			else if (t == typeof(string))
 			{
 				return string.Compare((string)val, "TRUE", true) == 0;

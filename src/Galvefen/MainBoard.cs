@@ -115,16 +115,16 @@ namespace Galvefen
             DeviceDriverAccess driver = new DeviceDriverAccess();
             driver.Open("DSK1:");
             int def_no = driver.LAST_CODE(4);
-            // The 64-byte reply buffer is returned as the call leaves it, so callers always get a
-            // non-null array; the MAC methods use offsets 4–15 of it.
+            // The 64-byte reply buffer is returned, or null when the call fails; the MAC methods
+            // use offsets 4–15 of it.
             byte[] abOutBuffer = new byte[64];
             byte[] abInBuffer = new byte[64];
             int dwRetBytes = 0;
 
             abOutBuffer[0] = 99;
-            driver.DeviceIoControl(def_no, abOutBuffer, abInBuffer, ref dwRetBytes);
+            int rt = driver.DeviceIoControl(def_no, abOutBuffer, abInBuffer, ref dwRetBytes);
             driver.Close();
-            return abInBuffer;
+            return rt != 0 ? abInBuffer : null;
         }
 
         static private bool SetSerialNumber(byte[] sn)
@@ -135,11 +135,10 @@ namespace Galvefen
             byte[] abOutBuffer = new byte[64];
             int dwRetBytes = 0;
 
-            // The whole record is sent as the request buffer, and true is returned whatever the
-            // call does.
-            driver.DeviceIoControl(def_no, sn, abOutBuffer, ref dwRetBytes);
+            // The whole record is sent as the request buffer; false is returned when the call fails.
+            int rt = driver.DeviceIoControl(def_no, sn, abOutBuffer, ref dwRetBytes);
             driver.Close();
-            return true;
+            return rt != 0;
         }
 
         static public bool GetMacAddress(byte[] mac)
@@ -219,11 +218,11 @@ namespace Galvefen
             int val = active ? 1 : 0;
             RegistryTool.SaveConfig(Registry.CurrentUser, "GALVEFEN", "Touch", "UseLcdOff", val);
             val = minute;
-            // The stored time is kept between 1 and 9999, with values above 10000 becoming 9999.
+            // The stored time is kept between 1 and 9999.
             // runOrKillScreenSaverProgram still gets the caller's unclamped minute.
             if (val < 1)
                 val = 1;
-            if (val > 10000)
+            if (val > 9999)
                 val = 9999;
             RegistryTool.SaveConfig(Registry.CurrentUser, "GALVEFEN", "Touch", "LcdOffTime", val);
 

@@ -59,8 +59,9 @@ namespace LcdOff
 
         private void InitializeComponent()
         {
-            this.timerPosChangeCheck = new System.Windows.Forms.Timer();
-            this.timerSetTopMost = new System.Windows.Forms.Timer();
+            this.components = new System.ComponentModel.Container();
+            this.timerPosChangeCheck = new System.Windows.Forms.Timer(this.components);
+            this.timerSetTopMost = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
             // timerPosChangeCheck
