@@ -40,7 +40,7 @@ namespace Galvefen
         private const int ENUM_PWM_A_CHANNEL = 0;
         private const int ENUM_PWM_B_CHANNEL = 1;
         private const int ENUM_PWM_C_CHANNEL = 2;
-        private const int ENUM_PWM_D_CHANNEL = 3;
+        internal const int ENUM_PWM_D_CHANNEL = 3;
 
         /// <summary>
         /// Shared by every method here; null means not open.

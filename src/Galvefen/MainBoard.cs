@@ -48,7 +48,7 @@ namespace Galvefen
             // The reply is read as day in byte 0, month in byte 1 and year in bytes 2–3
             // little-endian (byte 3 times 256 plus byte 2). Bytes that don't form a valid date
             // make the DateTime constructor throw ArgumentOutOfRangeException.
-            return new DateTime(abInBuffer[2] + (abInBuffer[3] * 256), (int) abInBuffer[1], (int) abInBuffer[0]);
+            return new DateTime(abInBuffer[2] + (abInBuffer[3] * 256), abInBuffer[1], abInBuffer[0]);
         }
 
         public static void DisplayUnderRunRecovery(int channel)
@@ -188,10 +188,9 @@ namespace Galvefen
                 return;
 
             IOControl.Open();
-            // Channel 3 is ENUM_PWM_D_CHANNEL in IOControl, matching the D positions 12 and 13
-            // written for brightness. The start write comes after mode, clock divide and inverse,
-            // as in IOControl.InitAo.
-            int channel = 3;
+            // The D channel matches the D positions 12 and 13 written for brightness. The start
+            // write comes after mode, clock divide and inverse, as in IOControl.InitAo.
+            int channel = IOControl.ENUM_PWM_D_CHANNEL;
             IOControl.SetPwmMode(channel, 1);
             IOControl.SetPwmClockDivide(channel, 0);
             IOControl.SetPwmInverse(channel, 0);
@@ -206,7 +205,7 @@ namespace Galvefen
             // Scales to a 0–400 duty and writes two positions that always sum to 400. For example,
             // value 25 gives 100, so position 12 gets 300 and position 13 gets 100. Any value of
             // 100 or more gives 0 and 400.
-            uint val = (uint) (value * (double) 4.0);
+            uint val = (uint) (value * 4.0);
             if (val > 400)
                 val = 400;
             IOControl.SetPwmPstn(12, 400 - val);
@@ -251,7 +250,7 @@ namespace Galvefen
 
             if (isNeedRunWaitLcdOffExe == true)
             {
-                string runExeName = string.Format(@"\Tools\LcdOff.exe");
+                string runExeName = @"\Tools\LcdOff.exe";
                 // Nothing is started if the executable is missing, and no error is reported.
                 if (File.Exists(runExeName))
                 {
