@@ -73,7 +73,7 @@ namespace Galvefen
 		/// <returns>드라이버 시스템 함수 Return Code: 0 => Error</returns>
 		public int DeviceIoControl(int code, byte[] send, byte[] recv, ref int retn_size)
 		{
-			int b = Win32Function.DeviceIoControl(handleDriver,		//HANDLE
+			return Win32Function.DeviceIoControl(handleDriver,		//HANDLE
 												code,		//I/O Control Code
 												send,		//LPVOID
 												send.Length,		//DWORD
@@ -81,7 +81,6 @@ namespace Galvefen
 												recv.Length,		//DWORD
 												ref retn_size,		//LPDWORD
 												IntPtr.Zero);		//LPOVERLAPPED
-			return b;
 		}
 		/// <summary>
 		/// 디바이스 드라이버 Close
