@@ -141,20 +141,20 @@ namespace Galvefen
 			string item,
 			string default_value)
 		{
-			string value3 = default_value;
+			string retValue = default_value;
 			string loc = string.Format("{0}\\{1}", app_name, sub_name);
 
-			RegistryKey regKey1 = key1.OpenSubKey(loc);
-			if (regKey1 != null)
+			RegistryKey regKey = key1.OpenSubKey(loc);
+			if (regKey != null)
 			{
-				object value2 = regKey1.GetValue(item);		//Key 얻어오기.
-				if (value2 != null)
+				object value = regKey.GetValue(item);		//Key 얻어오기.
+				if (value != null)
 				{
-					value3 = value2.ToString();
+					retValue = value.ToString();
 				}
- 				regKey1.Close();
+ 				regKey.Close();
 			}
-			return value3;
+			return retValue;
 		}
 
 
@@ -176,21 +176,21 @@ namespace Galvefen
 			string item,
 			byte[] default_value)
 		{
-			object value2 = null;
+			object value = null;
 			string loc = string.Format("{0}\\{1}", app_name, sub_name);
 
-			RegistryKey regKey1 = key1.OpenSubKey(loc);
-			if (regKey1 != null)
+			RegistryKey regKey = key1.OpenSubKey(loc);
+			if (regKey != null)
 			{
-				value2 = regKey1.GetValue(item);		//Key 얻어오기.
- 				regKey1.Close();
+				value = regKey.GetValue(item);		//Key 얻어오기.
+ 				regKey.Close();
 			}
 
-			if (value2 == null)
+			if (value == null)
 				return default_value;
 
-			if (value2.GetType() == typeof(byte[]))
-				return (byte[])value2;
+			if (value.GetType() == typeof(byte[]))
+				return (byte[])value;
 
 			return default_value;
 
@@ -219,12 +219,12 @@ namespace Galvefen
 				return;
 
 			string loc = string.Format("{0}\\{1}", app_name, sub_name);
-			RegistryKey regKey2 = key1.CreateSubKey(loc);
-			if (regKey2 != null)
+			RegistryKey regKey = key1.CreateSubKey(loc);
+			if (regKey != null)
 			{
-				regKey2.SetValue(item, set_value);	//Key 설정 하기
-				regKey2.Flush();
-				regKey2.Close();
+				regKey.SetValue(item, set_value);	//Key 설정 하기
+				regKey.Flush();
+				regKey.Close();
 			}
 			return;
 		}
@@ -261,15 +261,15 @@ namespace Galvefen
 			string item)
 		{
 			string loc = string.Format("{0}\\{1}", app_name, sub_name);
-			RegistryKey regKey2 = key1.OpenSubKey(loc, true);
-			if (regKey2 != null)
+			RegistryKey regKey = key1.OpenSubKey(loc, true);
+			if (regKey != null)
 			{
-				object value2 = regKey2.GetValue(item);		//이미 Key가 있는지 확인하기
-				if (value2 != null)
+				object value = regKey.GetValue(item);		//이미 Key가 있는지 확인하기
+				if (value != null)
 				{
-					regKey2.DeleteValue(item);			//Key 삭제 하기
+					regKey.DeleteValue(item);			//Key 삭제 하기
 				}
-				regKey2.Close();
+				regKey.Close();
 			}
 			return;
 		}
