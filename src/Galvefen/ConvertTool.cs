@@ -123,7 +123,7 @@ namespace Galvefen
 		public static double ToDouble(string val)
 		{
 			string numStr = "";
-			bool bSignChar = false;
+			bool bPointChar = false;
 			bool bExpU = false;
 			int nSign1 = 0, nSign2 = 0;
 			int i;
@@ -184,10 +184,10 @@ namespace Galvefen
 					if (bExpU)
 						break;
 
-					if (bSignChar)
+					if (bPointChar)
 						break;
 
-					bSignChar = true;
+					bPointChar = true;
 					numStr += val[i];
 				}
 				else if (val[i] == ',')
