@@ -41,7 +41,7 @@ namespace LcdOff
         private void checkScreenOnLoop()
         {
             Program.POINT p = new Program.POINT();
-            Program.GetCursorPos2(out p);
+            Program.GetCursorPos(out p);
             // Both coordinates must match exactly, so a one-pixel move closes the form.
             if (p.X == oldPoint.X && p.Y == oldPoint.Y)
                 return;

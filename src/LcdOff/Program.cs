@@ -19,9 +19,7 @@ namespace LcdOff
 		static void Main()
 		{
 			// 프로세스 중복 실행 방지 부분
-			bool rt2 = checkExecutedProgram();
-
-			if (rt2 == true)
+			if (checkExecutedProgram())
 				return;
 
 			getScreenSavingTime();
@@ -107,7 +105,7 @@ namespace LcdOff
 				Program.GetCursorPos(out curPntInfo);
 				if (curPntInfo.X == oldPntInfo.X && curPntInfo.Y == oldPntInfo.Y)
 				{
-					uint uiCompareTime = Program.SecondsSinceNow(dtOldTime) / 60;	//분단위로 변환
+					uint uiCompareTime = Program.SecondsSince(dtOldTime) / 60;	//분단위로 변환
 					if (uiCompareTime >= uiScreenSavingTime)
 					{
 						if (Galvefen.MainBoard.GetLCDPowerOnOffStatus() == 1)	//LCD ON 상태이면, Turn off.
@@ -142,14 +140,7 @@ namespace LcdOff
 		}
 
 
-		public static bool GetCursorPos2(out POINT lpPoint)
-		{
-			return GetCursorPos(out lpPoint);
-		} 
-
-
-
-		static private uint SecondsSinceNow(DateTime compareDate)
+		static private uint SecondsSince(DateTime compareDate)
 		{
 			TimeSpan ts = DateTime.Now.Subtract(compareDate);
 
@@ -162,7 +153,7 @@ namespace LcdOff
 		/// <param name="checkTime">DateTime 구조체</param>
 		static private void checkRegScreenSavingTime(ref DateTime checkTime)
 		{
-			if (SecondsSinceNow(checkTime) >= 30)
+			if (SecondsSince(checkTime) >= 30)
 			{
 				//Reset Offset Time
 				checkTime = DateTime.Now;
@@ -180,7 +171,7 @@ namespace LcdOff
 			string strValue = "";
 			string strKeyName = "";
 
-			strKeyName = string.Format("UseLcdOff", 0);  
+			strKeyName = "UseLcdOff";
 			strValue = Galvefen.RegistryTool.LoadConfig(Microsoft.Win32.Registry.CurrentUser, "GALVEFEN", "Touch", strKeyName, "");
 			nUseScreenSave = 0;
 			if (strValue != "")
@@ -196,7 +187,7 @@ namespace LcdOff
 				return;
 
 
-			strKeyName = string.Format("LcdOffTime", 0);  
+			strKeyName = "LcdOffTime";
 			strValue = Galvefen.RegistryTool.LoadConfig(Microsoft.Win32.Registry.CurrentUser, "GALVEFEN", "Touch", strKeyName, "");
 			uiScreenSavingTime = 0;
 			if (strValue != "")
